@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 Scenes.Play(args.Length > 0 ? args[0] : "Title");
 
@@ -40,7 +41,7 @@ while (!Engine.quit && (line = Console.ReadLine()) != null)
 // What the renderer would draw: a line for each live, active object.
 static void Show()
 {
-    Console.WriteLine($"{Engine.scene} t={Time.time:F2}");
+    Console.WriteLine($"{SceneManager.GetActiveScene().name} t={Time.time:F2}");
     foreach (GameObject o in Engine.objects.Where(o => o.activeSelf))
     {
         string text = o.name + " " + o.transform.position;

@@ -14,7 +14,7 @@ namespace UnityEngine
         public static readonly List<GameObject> objects = new List<GameObject>();
         // Builds the named scene when a load takes effect.
         public static Action<string> BuildScene;
-        public static string scene;
+        internal static string scene;
         public static bool quit;
 
         internal static double time, fixedTime;
