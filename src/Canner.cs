@@ -47,7 +47,7 @@ public class Canner : MonoBehaviour
     private void Update()
     {
         // Freeze it at the end of the game
-        if (!TitleScene && Score.instance.GameOver)
+        if (!TitleScene && Score.instance.GameOver && anim)
         {
             // Set every frame once the game is over, holding the closed state.
             anim.SetTrigger("Closed");

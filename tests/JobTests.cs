@@ -161,6 +161,8 @@ public class JobTests
         Scenes.Wait(0.15f);
         Assert.Equal(2, Score.instance.TomatoScore);
 
+        // A canner with no Animator closes too.
+        new GameObject("BareCanner").AddComponent<Canner>();
         Score.instance.TimeLimit = 1.0f;
         Scenes.Wait(0.1f);
         Assert.Equal("Closed", Get<Animator>("Canner").state);
