@@ -161,7 +161,7 @@ public class JobTests
         Scenes.Wait(0.15f);
         Assert.Equal(2, Score.instance.TomatoScore);
 
-        // A canner with no Animator closes too.
+        // A canner with no Animator must not throw once the day is over.
         new GameObject("BareCanner").AddComponent<Canner>();
         Score.instance.TimeLimit = 1.0f;
         Scenes.Wait(0.1f);
