@@ -51,7 +51,7 @@ public class Vine : MonoBehaviour
   void SpawnTomato()
   {
     TomatoSpawnFX.Trigger(transform);
-    Rigidbody2D tomato = Instantiate<Transform>(LooseTomatoPrefab, transform.position + 0.6f * Vector3.up, Quaternion.identity).GetComponent<Rigidbody2D>();
+    Rigidbody2D tomato = Instantiate(LooseTomatoPrefab, transform.position + 0.6f * Vector3.up, Quaternion.identity).GetComponent<Rigidbody2D>();
     if (tomato != null)
     {
       float dx = Random.Range(0.6f, 1.0f) * (Random.Range(0.0f, 1.0f) > 0.5f ? 1 : -1);
