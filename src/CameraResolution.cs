@@ -60,13 +60,12 @@ public class CameraResolution : MonoBehaviour
 
         // Clears the whole screen black so the bars hold no stale pixels, then restores the boxed
         // rect.
-        Rect wp = Camera.main.rect;
-        Rect nr = new Rect(0, 0, 1, 1);
+        Rect boxedRect = Camera.main.rect;
 
-        Camera.main.rect = nr;
+        Camera.main.rect = new Rect(0, 0, 1, 1);
         GL.Clear(true, true, Color.black);
 
-        Camera.main.rect = wp;
+        Camera.main.rect = boxedRect;
     }
 
     private void Start()
