@@ -51,10 +51,10 @@ public class Tomato : MonoBehaviour
         }
     }
 
-    public void SetAge(float a)
+    public void SetAge(float newAge)
     {
         // Lets a tomato start partway through its life.
-        age = a;
+        age = newAge;
     }
 
     private void Rot()
